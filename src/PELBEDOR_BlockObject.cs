@@ -1,0 +1,5 @@
+using DALTETEC.Core;
+using DALTETEC.Neverending;
+using UnityEngine;
+
+public class PELBEDOR_BlockObject : NeverendingBlockObject {}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIDatas : Manager<UIDatas>
+{	
+	void Awake()
+	{
+		base.Awake();
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace com.norronor
+{
+    public class ClearingBmpData : FlashSwitcherState
+    {
+        public ClearingBmpData(string id, FlashSwitcher flashSwitcher) : base(id, flashSwitcher)
+        {
+            Debug.Log("-> ClearBmpDataState - created!");
+        }
+
+        public override void Enter()
+        {
+            Debug.Log("-> ClearBmpDataState::Enter()");
+            // Tells the page to clear its screen-grab data before transmission begins.
+            JSCaller.Call("clearScreenGrabData");
+        }
+
+        public override void Update()
+        {
+            // This literal must equal StateId.TRANSMITTING_BMP_DATA, or the change will not find
+            // the state.
+            _stateMachine.ChangeState("transmitting_bmp_data");
+        }
+
+        public override void Exit()
+        {
+            Debug.Log("-> ClearBmpDataState::Exit()");
+        }
+    }
+}
