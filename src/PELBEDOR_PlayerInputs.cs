@@ -79,7 +79,7 @@ public class PELBEDOR_PlayerInputs : MonoBehaviour
         if (TimeManager.Instance.MasterSource.IsPaused || TimeManager.Instance.MasterSource.TimeMultiplier < 0.0001f || !isRunning)
             return;
 
-        if (GameManager.InputType == GameManager.InputTypes.KEYBOARD)
+        if (GameManager.InputType == GameManager.InputTypes.KEYS)
         {
             float h = Input.GetAxis("Horizontal");
             if (h >= 0)

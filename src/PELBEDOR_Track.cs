@@ -259,10 +259,10 @@ public class PELBEDOR_Track :
 	private void StartGame(GameManager.StartGameFlags flags)
 	{
 
-		// Flags are a bit mask: NewGame is checked as bit 1 and ComeBack as bit 2, and both must
+		// Flags are a bit mask: a new game (WithStartScene) is bit 1 and a comeback (FromSaveMe) bit 2, and both must
 		// not be set together.
-		bool newgame =  (1 == ((int)flags & (int)GameManager.StartGameFlags.NewGame));
-		bool comeback = (2 == ((int)flags & (int)GameManager.StartGameFlags.ComeBack));
+		bool newgame =  (1 == ((int)flags & (int)GameManager.StartGameFlags.WithStartScene));
+		bool comeback = (2 == ((int)flags & (int)GameManager.StartGameFlags.FromSaveMe));
 		Asserts.Assert(!(comeback && newgame));
 
         currentWorldId = 0;
