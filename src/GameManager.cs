@@ -257,10 +257,10 @@ public class GameManager : Manager<GameManager> {
 	}
 	
 	/// <summary>
-	/// Starts at -1, so the first call only brings it to 0 and sends nothing. Only the second call
-	/// (count 1) with "en" and the third call (count 2) with a non-"en" language send pings.
+	/// Only the first switch (count 1), to "en", and the second (count 2), back to a non-"en"
+	/// language, send pings.
 	/// </summary>
-	private int languageChangeCount = -1;
+	private int languageChangeCount = 0;
 	public void TrackLanguageChanged(string strLang) {
 		languageChangeCount++;
 		
