@@ -1,0 +1,4 @@
+// The namespace BT is imported by several scripts, which use nothing from it.
+namespace BT
+{
+}
