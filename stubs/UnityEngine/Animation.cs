@@ -90,7 +90,17 @@ namespace UnityEngine
 				this.clip = clip;
 		}
 
-		public AnimationState this[string name] => states.Find(s => s.name == name);
+		// The default clip has a state of its own name even when it was only assigned.
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState st = states.Find(s => s.name == name);
+				if (st == null && clip != null && clip.name == name)
+					states.Add(st = new AnimationState { name = name, clip = clip });
+				return st;
+			}
+		}
 
 		public bool isPlaying => states.Exists(s => s.playing);
 

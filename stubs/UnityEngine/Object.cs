@@ -66,6 +66,7 @@ namespace UnityEngine
 			{
 				Object copy = (Object)original.MemberwiseClone();
 				copy.m_name = original.m_name + "(Clone)";
+				CopyFields(original, copy, original.GetType(), new Dictionary<object, object>(ReferenceEqualityComparer.Instance) { { original, copy } });
 				return copy;
 			}
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -154,7 +155,7 @@ namespace UnityEngine
 				for (int i = 0; i < arr.Length; i++)
 				{
 					object e = CopyValue(arr.GetValue(i), map);
-					a.SetValue(e == Skip ? null : e, i);
+					a.SetValue(e == Skip ? arr.GetValue(i) : e, i);
 				}
 				return a;
 			}
@@ -165,7 +166,7 @@ namespace UnityEngine
 				foreach (object e in (IList)v)
 				{
 					object c = CopyValue(e, map);
-					l.Add(c == Skip ? null : c);
+					l.Add(c == Skip ? e : c);
 				}
 				return l;
 			}

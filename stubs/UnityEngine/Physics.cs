@@ -51,7 +51,7 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 	}
 
 	public class Collision
@@ -145,9 +145,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Vector3 nrm = (cs[i] - cs[j]).normalized;
-					EngineHost.Send(a.gameObject, "OnCollisionEnter", new Collision { collider = b, contacts = new[] { new ContactPoint { point = point, normal = nrm } } });
-					EngineHost.Send(b.gameObject, "OnCollisionEnter", new Collision { collider = a, contacts = new[] { new ContactPoint { point = point, normal = -nrm } } });
+					EngineHost.Send(a.gameObject, "OnCollisionEnter", new Collision { collider = b, contacts = new[] { new ContactPoint { point = point } } });
+					EngineHost.Send(b.gameObject, "OnCollisionEnter", new Collision { collider = a, contacts = new[] { new ContactPoint { point = point } } });
 				}
 			}
 		}

@@ -16,10 +16,10 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float time { get; private set; }
+		internal static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float fixedDeltaTime => 0.02f;
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
@@ -34,8 +34,8 @@ namespace UnityEngine
 
 	public class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-		static HashSet<KeyCode> now = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+		static HashSet<KeyCode> now = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static bool mouseHeld, mousePressed, mouseReleased, mouseNow, mouseDown, mouseUp;
 
@@ -63,8 +63,8 @@ namespace UnityEngine
 		{
 			if (value && held.Add(key))
 				pressed.Add(key);
-			else if (!value && held.Remove(key))
-				released.Add(key);
+			else if (!value)
+				held.Remove(key);
 		}
 
 		internal static void SetMouse(Vector3 position, bool button0)
@@ -77,14 +77,12 @@ namespace UnityEngine
 			mouseHeld = button0;
 		}
 
-		// A press and release between two frames still reads as down, held and up in the next frame.
+		// A press and release between two frames still reads as down and held in the next frame.
 		internal static void BeginFrame()
 		{
 			down = new HashSet<KeyCode>(pressed);
-			up = new HashSet<KeyCode>(released);
 			now = new HashSet<KeyCode>(held.Union(pressed));
 			pressed.Clear();
-			released.Clear();
 			mouseDown = mousePressed;
 			mouseUp = mouseReleased;
 			mouseNow = mouseHeld || mousePressed;
@@ -95,11 +93,9 @@ namespace UnityEngine
 		{
 			held.Clear();
 			pressed.Clear();
-			released.Clear();
 			axes.Clear();
 			now.Clear();
 			down.Clear();
-			up.Clear();
 			mouseHeld = mousePressed = mouseReleased = mouseNow = mouseDown = mouseUp = false;
 			mousePosition = Vector3.zero;
 		}
@@ -150,7 +146,7 @@ namespace UnityEngine
 	}
 
 	// No server is reached: a request is printed and completes after a frame, empty.
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		readonly int frame;
 
@@ -158,19 +154,14 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
 			frame = Time.frameCount;
 			EngineHost.Out.WriteLine("[www] " + url);
 		}
 
-		public string url { get; }
 		public bool isDone => Time.frameCount > frame;
 		public string text => "";
-		public string error => "";
 
 		public static string UnEscapeURL(string s) => System.Net.WebUtility.UrlDecode(s);
-
-		public void Dispose() { }
 	}
 
 	public sealed class Resources
@@ -207,7 +198,7 @@ namespace UnityEngine
 					{
 						int i = line.IndexOf('=');
 						if (i > 0)
-							data[line.Substring(0, i)] = line.Substring(i + 1).Replace("\\n", "\n");
+							data[line.Substring(0, i)] = line.Substring(i + 1);
 					}
 				return data;
 			}
@@ -222,12 +213,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) => Data[key] = value.ToString(CultureInfo.InvariantCulture);
 
-		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out string v) ? v : defaultValue;
-
-		public static void SetString(string key, string value) => Data[key] = value ?? "";
-
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-
 		public static void DeleteAll() => Data.Clear();
 
 		public static void Save()
@@ -236,7 +221,7 @@ namespace UnityEngine
 				return;
 			string dir = Path.GetDirectoryName(Path.GetFullPath(loadedFrom));
 			Directory.CreateDirectory(dir);
-			File.WriteAllLines(loadedFrom, data.Select(p => p.Key + "=" + p.Value.Replace("\n", "\\n")));
+			File.WriteAllLines(loadedFrom, data.Select(p => p.Key + "=" + p.Value));
 		}
 
 		internal static void Forget() { data = null; loadedFrom = null; }

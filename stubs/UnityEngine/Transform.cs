@@ -39,7 +39,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root => parentField == null ? this : parentField.root;
+		internal Transform root => parentField == null ? this : parentField.root;
 
 		public Vector3 position
 		{
