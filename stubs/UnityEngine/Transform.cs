@@ -21,7 +21,7 @@ namespace UnityEngine
 			get { return parentField; }
 			set
 			{
-				if (value == parentField)
+				if (ReferenceEquals(value, parentField))
 					return;
 				for (Transform t = value; t != null; t = t.parentField)
 					if (t == this)
