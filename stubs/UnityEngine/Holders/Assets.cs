@@ -38,6 +38,14 @@ namespace UnityEngine
 		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
+	// No renderer stands behind the stand-in: a read-back texture holds no pixels.
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public byte[] EncodeToPNG() { return new byte[0]; }
+	}
+
 	public class RenderTexture : Texture
 	{
 		public bool isCubemap, useMipMap, generateMips = true;

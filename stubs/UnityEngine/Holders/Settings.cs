@@ -22,6 +22,7 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int sleepTimeout = -2;
+		public static int width = 960, height = 600;
 	}
 
 	public static class SystemInfo
