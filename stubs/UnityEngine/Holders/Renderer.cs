@@ -23,7 +23,7 @@ namespace UnityEngine
 		// Reading material(s) gives this renderer its own copies, as Unity does.
 		public Material material
 		{
-			get { return materials.Length > 0 ? shared[0] : null; }
+			get { return shared.Length > 0 ? Own(0) : null; }
 			set { sharedMaterial = value; }
 		}
 
@@ -31,14 +31,21 @@ namespace UnityEngine
 		{
 			get
 			{
-				Material[] m = (Material[])shared.Clone();
-				for (int i = 0; i < m.Length; i++)
-					if (m[i] != null && m[i].owner != this)
-						m[i] = new Material(m[i]) { owner = this };
-				shared = m;
-				return (Material[])m.Clone();
+				for (int i = 0; i < shared.Length; i++)
+					Own(i);
+				return (Material[])shared.Clone();
 			}
-			set { sharedMaterials = value; }
+		}
+
+		Material Own(int i)
+		{
+			if (shared[i] != null && shared[i].owner != this)
+			{
+				Material[] m = (Material[])shared.Clone();
+				m[i] = new Material(shared[i]) { owner = this };
+				shared = m;
+			}
+			return shared[i];
 		}
 
 		// Placeholders have no mesh: a unit box at the object, scaled as the object.
