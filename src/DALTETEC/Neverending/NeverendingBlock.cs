@@ -38,6 +38,11 @@ namespace DALTETEC.Neverending
 			get { Cache(); return length; }
 		}
 
+		internal int ConfigurationFlags
+		{
+			get { return configurationFlags; }
+		}
+
 		public int GetActiveConfigurationIndex()
 		{
 			return activeConfiguration;
@@ -145,11 +150,6 @@ namespace DALTETEC.Neverending
 		internal void Release()
 		{
 			ResetBlock();
-		}
-
-		internal int ConfigurationFlags
-		{
-			get { return configurationFlags; }
 		}
 
 		List<GameObject>[] Layers
