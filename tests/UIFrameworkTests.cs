@@ -102,7 +102,7 @@ public class UIFrameworkTests
 	}
 
 	[Fact]
-	public void DisabledButtonSendsNothing()
+	public void DisabledButtonKeepsItsLookAndStillSendsItsEvents()
 	{
 		UIManager ui = BuildUI();
 		UIPage page = Add<UIPage>(ui, "StartPage");
@@ -123,7 +123,7 @@ public class UIFrameworkTests
 		button.State = UIButton.StateType.Locked;
 		foreach (string message in click)
 			EngineHost.SendMouse(go, message);
-		Assert.Equal(new[] { "disabled" }, Probe.log);
+		Assert.Equal(new[] { "disabled", "press", "release" }, Probe.log);
 		Assert.Equal(UIButton.StateType.DISABLED, button.State);
 	}
 }

@@ -3,7 +3,9 @@ using DALTETEC.Core;
 
 /// <summary>
 /// A button driven by the engine's mouse messages on its own object. Each event sends the button
-/// to the targets its Signal holds (set by the scene or by code). A Disabled button sends nothing.
+/// to the targets its Signal holds (set by the scene or by code). A Disabled button keeps its look
+/// but still sends its events: the handlers of the buttons the code disables (locked gates, upgrades
+/// the diamonds don't cover) check that case themselves.
 /// </summary>
 [AddComponentMenu("DALTETEC/UI/UIButton")]
 public class UIButton : MonoBehaviour
@@ -70,22 +72,16 @@ public class UIButton : MonoBehaviour
 
 	void OnMouseEnter()
 	{
-		if (StateType.Disabled == state)
-			return;
-
 		isMouseOver = true;
 		if (!isPressed)
-			state = StateType.Over;
+			SetLook(StateType.Over);
 		onMouseOverEvent.Invoke(this);
 	}
 
 	void OnMouseDown()
 	{
-		if (StateType.Disabled == state)
-			return;
-
 		isPressed = true;
-		state = StateType.Select;
+		SetLook(StateType.Select);
 		onPressEvent.Invoke(this);
 	}
 
@@ -94,11 +90,11 @@ public class UIButton : MonoBehaviour
 	/// </summary>
 	void OnMouseUpAsButton()
 	{
-		if (StateType.Disabled == state || !isPressed)
+		if (!isPressed)
 			return;
 
 		isPressed = false;
-		state = StateType.Over;
+		SetLook(StateType.Over);
 		onReleaseEvent.Invoke(this);
 	}
 
@@ -108,23 +104,29 @@ public class UIButton : MonoBehaviour
 	/// </summary>
 	void OnMouseUp()
 	{
-		if (StateType.Disabled == state || !isPressed || isMouseOver)
+		if (!isPressed || isMouseOver)
 			return;
 
 		isPressed = false;
-		state = StateType.Normal;
+		SetLook(StateType.Normal);
 		onReleaseOutsideEvent.Invoke(this);
 	}
 
 	void OnMouseExit()
 	{
-		if (StateType.Disabled == state || !isMouseOver)
+		if (!isMouseOver)
 			return;
 
 		isMouseOver = false;
 		if (!isPressed)
-			state = StateType.Normal;
+			SetLook(StateType.Normal);
 		onMouseOutEvent.Invoke(this);
+	}
+
+	void SetLook(StateType look)
+	{
+		if (StateType.Disabled != state)
+			state = look;
 	}
 
 	/// <summary>
