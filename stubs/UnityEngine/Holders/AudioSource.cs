@@ -7,9 +7,13 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool loop, mute, playOnAwake = true;
 
-		public bool isPlaying { get; private set; }
+		bool playing;
+		float startedAt;
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		// The clips are blank: a looping source plays until stopped, a one-shot ends with the frame it started in.
+		public bool isPlaying { get { return playing && (loop || Time.realtimeSinceStartup <= startedAt); } }
+
+		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
+		public void Stop() { playing = false; }
 	}
 }
