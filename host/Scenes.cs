@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -17,13 +15,7 @@ namespace Host
 		{
 			EngineHost.RegisterScene("startup", Startup);
 			EngineHost.RegisterScene("empty_scene", () => { });
-
-			MethodInfo level = null;
-			foreach (Type type in typeof(Scenes).Assembly.GetTypes())
-				if ("LevelScene" == type.Name)
-					level = type.GetMethod("Build", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
-			if (null != level)
-				EngineHost.RegisterScene("level", (Action)Delegate.CreateDelegate(typeof(Action), level));
+			EngineHost.RegisterScene("level", LevelScene.Build);
 		}
 
 		/// <summary>

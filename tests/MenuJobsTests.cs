@@ -93,6 +93,7 @@ public class MenuJobsTests
 		Assert.Contains("page LoadingPage", output);
 		Assert.Contains("text LoadingPage/Title \"Loading...\"", output);
 		Assert.Contains("text LoadingPage/Text1 \"Use the LEFT and RIGHT arrow keys to drive around the tube.\"", output);
+		Assert.Contains("text LoadingPage/Perc \"0%\"", output);
 	}
 
 	[Fact]
