@@ -52,7 +52,7 @@ public class MenuJobsTests
 	[Fact]
 	public void IntroPlaysToItsEndOrIsSkippedThenChoosePageAndIsShownOnce()
 	{
-		string ended = Play("click StartPage/PlayButton; screen; wait 12; screen");
+		string ended = Play("press Space; screen; wait 12; screen");
 		Assert.Contains("page IntroPage", ended);
 		Assert.Contains("text IntroPage/CenterAnchor/descr0_1/txt \"Deep under the ground lies a world of tubes.\"", ended);
 		Assert.EndsWith("page ChoosePage", ended.Substring(0, ended.LastIndexOf("\npopups")));
