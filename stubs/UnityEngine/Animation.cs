@@ -51,11 +51,13 @@ namespace UnityEngine
 		{
 			float len = clip.length, prev = timeField, next = prev + dt * speed;
 			bool stops = clip.wrapMode == WrapMode.Default || clip.wrapMode == WrapMode.Once;
+			bool repeats = clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong;
 			if (stops && next >= len)
 				next = len;
 			if (next > prev)
 			{
-				int k0 = len > 0f ? (int)Math.Floor(prev / len) : 0, k1 = len > 0f && !stops ? (int)Math.Floor(next / len) : 0;
+				// Events fire again only on the passes of a repeating clip; a clamped one holds its last pose.
+				int k0 = len > 0f && repeats ? (int)Math.Floor(prev / len) : 0, k1 = len > 0f && repeats ? (int)Math.Floor(next / len) : 0;
 				for (int k = k0; k <= k1; k++)
 					foreach (AnimationEvent e in clip.events.ToArray())
 					{
