@@ -30,7 +30,7 @@ namespace Host
 			40, 100, 40, 40, 100, 40	// NORMAL_TO_LARGE, LARGE, LARGE_TO_NORMAL, NORMAL_TO_TIGHT, TIGHT, TIGHT_TO_NORMAL
 		};
 
-		// Where along a block (in units from its start) the finish, inversion and junction triggers lie.
+		// Where along the start and inversion blocks (units from their start) their triggers lie.
 		const float FinishAt = 10f, InversionAt = 60f;
 
 		public static void Build()
@@ -107,8 +107,7 @@ namespace Host
 			generator.playerPhysics = physics;
 			GameObject wave = Kit.Go(assets, "ElectricWave");
 			wave.AddComponent<TrackData>();
-			PELBEDOR_ElectricWave front = wave.AddComponent<PELBEDOR_ElectricWave>();
-			front.MaxVel = 120f;
+			wave.AddComponent<PELBEDOR_ElectricWave>().MaxVel = 120f;
 			SphereCollider sphere = wave.AddComponent<SphereCollider>();
 			sphere.radius = Radius + 1f;
 			sphere.isTrigger = true;
@@ -230,8 +229,9 @@ namespace Host
 			tube.radius = tube.radiusEnd = Radius;
 
 			float l = token.length;
-			foreach (string layer in layers)
+			for (int k = 0; k < layers.Length; k++)
 			{
+				string layer = layers[k];
 				GameObject holder = Kit.Off(Kit.Go(go, layer));
 				holder.AddComponent<PELBEDOR_BlockObject>().layer = layer;
 				PELBEDOR_Objects id;
@@ -250,8 +250,7 @@ namespace Host
 				{
 					// On the axis, in the block's second half: each kind at its own place, so that
 					// obstacles of one block stand one after the other.
-					float at = 0.5f + 0.06f * Math.Min((int)Enum.Parse(typeof(PELBEDOR_BlockLayer), layer) - (int)PELBEDOR_BlockLayer.OBS_CROSS, 6);
-					GameObject spot = At(holder, "obstacle", token, l * at, 0f, 0f);
+					GameObject spot = At(holder, "obstacle", token, l * (0.5f + 0.06f * Math.Min(k - (int)PELBEDOR_BlockLayer.OBS_CROSS, 6)), 0f, 0f);
 					spot.AddComponent<PELBEDOR_Placeholder>().id = id;
 					spot.AddComponent<PELBEDOR_ObstaclePlaceholder>();
 				}
@@ -356,9 +355,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// An obstacle: boxes on the layer Obstacles under its animated child (shown by the enter
-		/// animation), spanning the tube wall from the bottom as its name says, and a pass trigger
-		/// across the tube.
+		/// An obstacle, all on the layer Obstacles: boxes under its animated child (shown by the
+		/// enter animation), spanning the tube wall from the bottom as its name says, and a pass
+		/// trigger across the tube.
 		/// </summary>
 		static GameObject Obstacle(GameObject assets, PELBEDOR_Objects id)
 		{
@@ -376,16 +375,16 @@ namespace Host
 			GameObject anim = Kit.Go(go, "anim");
 			Kit.Anim(anim, obstacle.enterAnimName, 0.5f, WrapMode.Once);
 			Kit.Anim(anim, obstacle.loopAnimName, 2f, WrapMode.Loop);
-			int obstacles = LayerMask.NameToLayer("Obstacles");
 			int i = 0;
 			foreach (Vector3 spot in Bricks(id.ToString()))
 			{
 				BoxCollider brick = Kit.Add<BoxCollider>(anim, "brick" + i++);
-				brick.gameObject.layer = obstacles;
 				brick.transform.localPosition = spot;
 				brick.size = new Vector3(2.5f, 2.5f, 3f);
 			}
 			Trigger<PELBEDOR_ObstacleTrigger>(Kit.Go(go, "pass"), new Vector3(2f * Radius, 2f * Radius, 2f));
+			foreach (Transform part in go.GetComponentsInChildren<Transform>(true))
+				part.gameObject.layer = LayerMask.NameToLayer("Obstacles");
 			return go;
 		}
 
