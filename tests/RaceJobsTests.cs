@@ -51,6 +51,7 @@ public class RaceJobsTests
 		Assert.DoesNotContain("Turbo", s[5]);
 		int[] score = Scores(string.Join("", s));
 		Assert.True(score[3] - score[2] > 2 * (score[4] - score[3]), string.Join(" ", score));
+		Assert.Contains("text IngamePage/Turbo/txt \"Turbo x3\"", Play(Gate1 + "wait 4; hold X; wait 0.5; screen", Skip + " carUnlocked4=1"));
 	}
 
 	[Fact]
@@ -98,12 +99,11 @@ public class RaceJobsTests
 
 		// The shield (5 s at level 0) takes the car through the obstacle at 862 but not the one
 		// at 1162; at level 8 it lasts 25 s.
-		string shortShield = Play(Gate1 + Shield + "wait 4; screen; wait 6; screen").Split("page RewardPage")[0];
-		Assert.Contains("page IngamePage", shortShield);
-		Assert.DoesNotContain(Dead, shortShield);
-		Assert.Contains(Dead, Play(Gate1 + Shield + "wait 10; screen"));
-		string longShield = Play(Gate1 + Shield + "wait 10; screen", Skip + " carLevel0=8");
-		Assert.Contains("page IngamePage", longShield);
+		string[] shortShield = Play(Gate1 + Shield + "wait 4; screen; wait 6; screen").Split("page ");
+		Assert.StartsWith("IngamePage", shortShield[1]);
+		Assert.StartsWith("RewardPage", shortShield[2]);
+		Assert.Contains(Dead, shortShield[2]);
+		Assert.Contains("page IngamePage", Play(Gate1 + Shield + "wait 10; screen", Skip + " carLevel0=8"));
 	}
 
 	[Fact]
