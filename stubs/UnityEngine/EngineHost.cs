@@ -63,7 +63,8 @@ namespace UnityEngine
 		{
 			Time.Advance(dt);
 			Input.BeginFrame();
-			MonoBehaviour[] mbs = behaviours.ToArray();
+			// Behaviours switched on during the frame join the loop on the next one, as in Unity.
+			MonoBehaviour[] mbs = behaviours.FindAll(mb => mb.live).ToArray();
 			foreach (MonoBehaviour mb in mbs)
 				if (mb.live && !mb.started && !mb.destroyed)
 				{
