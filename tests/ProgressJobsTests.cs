@@ -64,7 +64,7 @@ public class ProgressJobsTests
 	{
 		using (HostRunner host = new HostRunner(Seen + " levelsUnlocked1=1 carUnlocked1=1 diamonds=3 levelsTank1=2 levelsBestScore1=100"))
 		{
-			string[] s = Checked(host.Run(Gate2 + "screen; press Space; screen")).Split("\npage ");
+			string[] s = Checked(host.Run(Gate2 + "screen; press Space; screen; quit")).Split("\npage ");
 			string score = Regex.Match(s[1], "text RewardPage/Score \"(\\d+)\"").Groups[1].Value;
 			Assert.True(int.Parse(score) > 100, s[1]);
 			Assert.Contains("RewardPage\npopups -\ntext RewardPage/Title \"Gate 2\"", s[1]);
