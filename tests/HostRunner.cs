@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Xunit;
 
 /// <summary>
 /// Runs the built host (PELBEDOR.Host.dll beside the tests) as a user starts it, with its own
-/// prefs file, typing the given commands; returns what it printed.
+/// prefs file, typing the given commands; returns what it printed, which must hold no exception
+/// and no click that missed its button.
 /// </summary>
 public sealed class HostRunner : IDisposable
 {
@@ -48,7 +50,10 @@ public sealed class HostRunner : IDisposable
 			string output = host.StandardOutput.ReadToEnd();
 			if (!host.WaitForExit(60000))
 				host.Kill();
-			return output + errors.Result;
+			output += errors.Result;
+			Assert.DoesNotContain("[exception]", output);
+			Assert.DoesNotContain("no button", output);
+			return output;
 		}
 	}
 

@@ -12,11 +12,7 @@ public class MenuJobsTests
 	static string Play(string commands, string prefs = null, string page = null)
 	{
 		using (HostRunner host = new HostRunner(prefs))
-		{
-			string output = host.Run(commands, page);
-			Assert.DoesNotContain("[exception]", output);
-			return output;
-		}
+			return host.Run(commands, page);
 	}
 
 	[Fact]
@@ -111,14 +107,14 @@ public class MenuJobsTests
 	{
 		using (HostRunner host = new HostRunner("introShowed=1 diamonds=10"))
 		{
-			string output = host.Run("click StartPage/PlayButton; click ChoosePage/BoostButton; screen; click BoostPage/Boost1/UpgradeButton; screen");
+			string output = host.Run("click StartPage/PlayButton; click ChoosePage/BoostButton; screen; click BoostPage/FirstState/Boost1/UpgradeButton; screen");
 			string[] screens = output.Split("page BoostPage");
-			Assert.Contains("button BoostPage/Boost1/UpgradeButton Normal \"3\"", screens[1]);
-			Assert.Contains("text BoostPage/Boost1/DescrValue \"5''\"", screens[1]);
+			Assert.Contains("button BoostPage/FirstState/Boost1/UpgradeButton Normal \"3\"", screens[1]);
+			Assert.Contains("text BoostPage/FirstState/Boost1/DescrValue \"5''\"", screens[1]);
 			Assert.Contains("text BoostPage/Diamonds \"7\"", screens[2]);
-			Assert.Contains("text BoostPage/Boost1/Level \"Level 1\"", screens[2]);
-			Assert.Contains("text BoostPage/Boost1/DescrValue \"8''\"", screens[2]);
-			Assert.Contains("button BoostPage/Boost1/UpgradeButton Normal \"6\"", screens[2]);
+			Assert.Contains("text BoostPage/FirstState/Boost1/Level \"Level 1\"", screens[2]);
+			Assert.Contains("text BoostPage/FirstState/Boost1/DescrValue \"8''\"", screens[2]);
+			Assert.Contains("button BoostPage/FirstState/Boost1/UpgradeButton Normal \"6\"", screens[2]);
 			Assert.Contains("diamonds=7", host.Prefs);
 			Assert.Contains("carLevel0=1", host.Prefs);
 		}
@@ -127,7 +123,7 @@ public class MenuJobsTests
 	[Fact]
 	public void BoostWithoutDiamondsAndInfoShowPopups()
 	{
-		string output = Play("click StartPage/PlayButton; click ChoosePage/BoostButton; click BoostPage/Boost1/UpgradeButton; screen; click FeedbackNegativePopup/CloseButton; click BoostPage/Boost1/InfoButton; screen; click InfoPopup/CloseButton; screen",
+		string output = Play("click StartPage/PlayButton; click ChoosePage/BoostButton; click BoostPage/FirstState/Boost1/UpgradeButton; screen; click FeedbackNegativePopup/CloseButton; click BoostPage/FirstState/Boost1/InfoButton; screen; click InfoPopup/CloseButton; screen",
 			"introShowed=1");
 		string[] screens = output.Split("page BoostPage");
 		Assert.Contains("popups FeedbackNegativePopup", screens[1]);

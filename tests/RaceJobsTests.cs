@@ -19,14 +19,7 @@ public class RaceJobsTests
 	static string Play(string commands, string prefs = Skip)
 	{
 		using (HostRunner host = new HostRunner(prefs))
-			return Checked(host.Run(commands));
-	}
-
-	static string Checked(string output)
-	{
-		Assert.DoesNotContain("[exception]", output);
-		Assert.DoesNotContain("no button", output);
-		return output;
+			return host.Run(commands);
 	}
 
 	static int[] Scores(string output)
@@ -60,14 +53,14 @@ public class RaceJobsTests
 		const string gate2 = "click StartPage/PlayButton; click ChoosePage/EasyPanel/Gate2/gateBtn; ";
 		using (HostRunner host = new HostRunner("introShowed=1 tutorialDone=1 levelsUnlocked1=1"))
 		{
-			string[] s = Checked(host.Run(gate2 + "wait 5.5; screen; click TutorialCoinsPopup/CloseButton; wait 0.5; screen; wait 1.5; screen; wait 3; screen")).Split("page ");
+			string[] s = host.Run(gate2 + "wait 5.5; screen; click TutorialCoinsPopup/CloseButton; wait 0.5; screen; wait 1.5; screen; wait 3; screen").Split("page ");
 			Assert.Contains("popups TutorialCoinsPopup", s[1]);
 			Assert.Contains("text IngamePage/CoinFlyer(Clone)/tf \"10\"", s[1]);
 			Assert.Contains("text IngamePage/CoinFlyer(Clone)/tf \"14\"", s[2]);
 			Assert.Contains("text IngamePage/ChainLostFlyer(Clone)/tf \"Chain lost\"", s[3]);
 			Assert.Contains("text IngamePage/Diamonds \"1\"", s[4]);
 			Assert.Contains("tutorialCoinsDone=1", host.Prefs);
-			Assert.DoesNotContain("TutorialCoinsPopup", Checked(host.Run(gate2 + "wait 6; screen")));
+			Assert.DoesNotContain("TutorialCoinsPopup", host.Run(gate2 + "wait 6; screen"));
 		}
 	}
 
