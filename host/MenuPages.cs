@@ -172,7 +172,8 @@ namespace Host
 			page.tfTitle = Kit.Text(go, "Title");
 			page.diamondsTxt = Kit.Text(go, "Diamonds");
 
-			// First state: the black car still locked at the centre; second state: its boost row.
+			// First state: the four boost rows and the black car still locked at the centre; second
+			// state: the black car's row, which takes their place at the end of its unlock animation.
 			page.FirstStateObj = Kit.Go(go, "FirstState");
 			page.BlackCarObj = Kit.Go(page.FirstStateObj, "BlackCar");
 			page.blackCar = Kit.Fader(page.BlackCarObj, "car").transform;
@@ -180,10 +181,10 @@ namespace Host
 			page.SecondStateObj = Kit.Go(go, "SecondState");
 			Kit.Fader(page.SecondStateObj, "CenterAnchor/TextBG/bg");
 
-			page.boost1 = Boost(go, page, 0);
-			page.boost2 = Boost(go, page, 1);
-			page.boost3 = Boost(go, page, 2);
-			page.boost4 = Boost(go, page, 3);
+			page.boost1 = Boost(page.FirstStateObj, page, 0);
+			page.boost2 = Boost(page.FirstStateObj, page, 1);
+			page.boost3 = Boost(page.FirstStateObj, page, 2);
+			page.boost4 = Boost(page.FirstStateObj, page, 3);
 			page.blackCarBoost = BlackBoost(page.SecondStateObj, page);
 
 			Kit.Btn(go, "BackButton", go, "Signal_OnBtBackRelease");
@@ -235,7 +236,7 @@ namespace Host
 			boost.boostBar = Dots(go);
 			boost.startIcon = Kit.Go(parent, "StartIcon").transform;
 			boost.IconsParent = Kit.Go(go, "Icons");
-			boost.boostIcon = Kit.Fader(boost.IconsParent, "BoostIcon").gameObject;
+			boost.boostIcon = Kit.Fader(go, "BoostIcon").gameObject;
 			boost.carLine = Kit.Sprite(go, "CarLine").gameObject;
 			boost.btUpgradeBoost = Kit.Btn(go, "UpgradeButton", go, "Signal_OnBtUpgradeRelease", true);
 			boost.btBoostInfo = Kit.Btn(go, "InfoButton", go, "Signal_OnBtBoostInfoRelease");
