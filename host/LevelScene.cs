@@ -239,7 +239,7 @@ namespace Host
 				{
 					// Five coins in the block's first half, down (0°) or up (180°), or winding from
 					// one to the other.
-					float from = layer.EndsWith("Down") || layer.EndsWith("DownToUp") ? 0f : 180f;
+					float from = "BonusLine_Down" == layer || layer.EndsWith("DownToUp") ? 0f : 180f;
 					float turn = layer.StartsWith("BonusSpiral") ? 45f : 0f;
 					for (int i = 0; i < 5; i++)
 						Pickup(At(holder, "coin" + i, token, l * (0.1f + 0.07f * i), from + turn * i, Radius - 1f), PELBEDOR_Bonus.Type.Coin);
