@@ -97,6 +97,7 @@ namespace Host
 			GameObject missile = Kit.Go(assets, "Missile");
 			missile.AddComponent<TrackData>();
 			PELBEDOR_Missile shot = missile.AddComponent<PELBEDOR_Missile>();
+			shot.MaxVel = 120f;
 			shot.layerMask = 1 << LayerMask.NameToLayer("Obstacles");
 			shot.explosionFx = Fx(assets, "ExplosionFx");
 			launcher.missilePrefab = missile;

@@ -108,8 +108,9 @@ public class PELBEDOR_Blackout : MonoBehaviour {
 		list1.Add(new BlackoutData (0.0125f	,0.3f));
 		list1.Add(new BlackoutData (0.01f	,0.3f));
 
-		// Only INVERSION and COMINGBACK get tables, and STRONG has no entry.
+		// STRONG plays the same table as INVERSION, the longest and densest one.
 		blackoutDatas.Add(BlackoutType.INVERSION, list1);
+		blackoutDatas.Add(BlackoutType.STRONG, list1);
 
 		var list2 = new List<BlackoutData>();
 		list2.Add(new BlackoutData (0.015f	,0.075f));
@@ -180,10 +181,8 @@ public class PELBEDOR_Blackout : MonoBehaviour {
 			// This moves at most 0.25 density per second, e.g. 0.004 in a 0.016 s frame, so a
 			// short step can end before reaching its target.
 			RenderSettings.fogDensity = Mathf.MoveTowards(RenderSettings.fogDensity, fogDensityTo, TimeManager.Instance.MasterSource.DeltaTime * 0.25f);
-			// turn off if inactive and near original
-			if(startBlackoutTime <= 0 && Mathf.Abs(RenderSettings.fogDensity - fogDensityTo) < 0.01f) {
-				// It stops within 0.01 of the original, so the fog can be left up to 0.01 away
-				// from it.
+			// turn off if inactive and back at the original
+			if(startBlackoutTime <= 0 && RenderSettings.fogDensity == fogDensityTo) {
 				isOn = false;
 			}
 		} else {

@@ -110,15 +110,15 @@ public class PELBEDOR_BonusGfx : IntrusiveListNode<PELBEDOR_BonusGfx>
 			{
 				// Timing starts at StartDoubling or StartPopping, separate from the float time t.
 				float hookedT = TimeManager.Instance.MasterSource.TotalTime - startDoublingTime;
-				Vector3 offset = Vector3.up * Mathf.Cos(phase + t * data.frequency) * data.amplitude;
+				Vector3 offset = transform.up * Mathf.Cos(phase + t * data.frequency) * data.amplitude;
 	            Quaternion rotation = Quaternion.AngleAxis(data.angularVelocity * t, Vector3.up);
 				// Doubling bounces up by 0.3 and scale goes 1 to 1.65 over 0.65s; popping stays at
 				// height 0 and scales 0 to 1.5.
 				offsetY = bonusPopping ? 0.0f : DALTETEC.Math.DALTETECEasing.EaseOutBounce(hookedT, 0.0f, 0.3f, 0.65f);
 	
 				float scale = DALTETEC.Math.DALTETECEasing.EaseOutBounce(hookedT, bonusPopping ? 0.0f : 1.0f, bonusPopping ? 1.5f : 0.65f, 0.65f);
-				transform.position = startPosition + offset + Vector3.up * offsetY;
-	            transform.rotation = rotation * startRotation;
+				transform.position = startPosition + offset + transform.up * offsetY;
+	            transform.rotation = startRotation * rotation;
 				transform.localScale = startLocalScale * scale;
 
 		        // Final values are snapped here so the bounce ease cannot leave the object between

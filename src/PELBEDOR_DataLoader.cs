@@ -163,7 +163,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 						float angle = 0f;
 						if (layerNode.cdata.Trim().Length > 0)
 						{
-							angle = float.Parse(layerNode.cdata.Trim());
+							angle = float.Parse(layerNode.cdata.Trim(), System.Globalization.CultureInfo.InvariantCulture);
 						}
 						PELBEDOR_BlockLayerData value = default(PELBEDOR_BlockLayerData);
 						if (layersData.TryGetValue(angleLayer, out value))

@@ -57,11 +57,12 @@ public class PELBEDOR_Missile : MonoBehaviour {
 			dir = -1;
 		}
 		
-		// vel is divided by the token length to turn it into a fraction of the token. It is not
-		// scaled by DeltaTime, so the distance covered each frame depends on frame rate.
-		float targetLongitudinal = trackData.Longitudinal + dir * vel / trackData.Token.Length;
+		// The distance covered this frame is divided by the token length to turn it into a
+		// fraction of the token.
+		float targetLongitudinal = trackData.Longitudinal + dir * vel * TimeManager.Instance.MasterSource.DeltaTime / trackData.Token.Length;
 		Vector3 pos = Vector3.zero, tangent = Vector3.zero;
 		trackData.Token.TokenToWorld(targetLongitudinal, 0.0f, ref pos, ref tangent);
+		transform.position = pos;
 		
 		trackData.ForceUpdate();
 		if ( trackData.Token == null ) {
@@ -86,6 +87,7 @@ public class PELBEDOR_Missile : MonoBehaviour {
 		if (Physics.Raycast(prevPos, diff.normalized, out hitInfo, diff.magnitude, layerMask)) {
 			// Inactive colliders are ignored and the missile keeps flying.
 			if (!hitInfo.collider.gameObject.activeInHierarchy) {
+				prevPos = transform.position;
 				return;
 			}
 			
@@ -99,5 +101,6 @@ public class PELBEDOR_Missile : MonoBehaviour {
 			
 			Destroy(gameObject);
 		}
+		prevPos = transform.position;
 	}
 }

@@ -98,10 +98,11 @@ public class PELBEDOR_PlayerInputs : MonoBehaviour
         else if (GameManager.InputType == GameManager.InputTypes.TILT)
         {
             // Exponential smoothing of the device tilt; F is capped at 1 so a long frame cannot
-            // overshoot. Tilt mode fills only tilt, so Steering stays 0 here.
+            // overshoot. The smoothed tilt is the steering.
             float F = Mathf.Min(1, tiltSmooth * TimeManager.Instance.MasterSource.DeltaTime);
             float compos = (1 - F);
             tilt = tilt * compos - Input.acceleration.y * F;
+            Steering = tilt;
             PressingSteering = Mathf.Abs(Input.acceleration.y) > float.Epsilon;
             Boosting = InputBoosting;
 		} else if (GameManager.InputType == GameManager.InputTypes.UIBUTTONS)

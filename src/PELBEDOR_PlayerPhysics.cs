@@ -47,8 +47,8 @@ public class PELBEDOR_PlayerPhysics : MonoBehaviour
             return;
         }
         Vector3 pos = Vector3.zero, tan = Vector3.zero;
-        // Looks ahead by dist: the factor is -1 when coming back and 10 when going forward.
-        Token tok = trackData.Token.TrackBranch.EvaluateAt(trackData.TrackPosition + dist * (gameManager.ComingBack ? -1f : 10f), 0, ref pos, ref tan);
+        // Looks ahead by dist: backwards when coming back.
+        Token tok = trackData.Token.TrackBranch.EvaluateAt(trackData.TrackPosition + dist * (gameManager.ComingBack ? -1f : 1f), 0, ref pos, ref tan);
         float longitudinal, trasversal;
         tok.WorldToToken(pos, out longitudinal, out trasversal);
         PELBEDOR_TokenInfo ti = tok.gameObject.GetComponent<PELBEDOR_TokenInfo>();

@@ -112,11 +112,10 @@ public class PELBEDOR_PoolObject : NeverendingPoolObject<PELBEDOR_Objects>
 
 	private void PoolObject_BeforeRemoving()
 	{
-		if(null == placeholder || materialSwitches == null || materialSwitches.Length == 0) {
+		// matChanged only exists after a placement has run through the renderer setup.
+		if(null == placeholder || materialSwitches == null || materialSwitches.Length == 0 || matChanged == null) {
 			return;
 		}
-		// matChanged only exists after a placement has run through the renderer setup; the early
-		// return covers the null placeholder case.
 		for(int rd = 0, count = matChanged.Length; rd < count; ++rd) {
 			MatChange mc = matChanged[rd];
 			int size = mc.count;

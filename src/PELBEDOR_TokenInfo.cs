@@ -49,6 +49,6 @@ public class PELBEDOR_TokenInfo : MonoBehaviour
         // This is the slope of the radius change over the Token's Length. A zero Length divides by
         // zero.
         angle = Mathf.Atan((radiusEnd - radius) / GetComponent<Token>().Length) * 180 / Mathf.PI;
-        q = Quaternion.AngleAxis(angle * 180 / Mathf.PI, Vector3.right);
+        q = Quaternion.AngleAxis(angle, Vector3.right);
     }
 }

@@ -203,8 +203,8 @@ public class PELBEDOR_Track :
 			if (GameManager.Instance.ComingBack)
 			{
 				// When coming back, a branch needs a block while the player is still within
-				// distanceForDeletion of its first block.
-				if (player.GetTrackPosition() < firstBlock.GetBeginTrackPosition() + distanceForDeletion)
+				// distanceForDeletion of its first block, or when it is still empty.
+				if (null == firstBlock || player.GetTrackPosition() < firstBlock.GetBeginTrackPosition() + distanceForDeletion)
 				{
 					if ( null == lastBlock || lastBlock != currentBranch.GetFirstBlock())
 					{
@@ -285,8 +285,9 @@ public class PELBEDOR_Track :
         }
 
         // Level data must load after the block set is chosen, since track lengths are read from
-        // that set.
-        InitLevelData();
+        // that set. A comeback keeps the loaded data, its block index and destroyed obstacles.
+        if (!comeback)
+            InitLevelData();
 
         Init();
 

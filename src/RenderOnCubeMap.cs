@@ -29,8 +29,15 @@ public class RenderOnCubeMap : MonoBehaviour
 		cubeCam.gameObject.SetActive(false);
 	}
 
+	void OnDestroy()
+	{
+		rtCube.Release();
+		Destroy(cubeCam.gameObject);
+	}
+
 	void LateUpdate()
 	{
+		cubeCam.transform.position = transform.position;
 		cubeCam.transform.rotation = Quaternion.identity;
 		// Identity rotation keeps the faces on world axes. Mask 0x3f renders all six faces.
 		cubeCam.RenderToCubemap(rtCube, 0x3f);

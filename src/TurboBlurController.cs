@@ -63,9 +63,9 @@ public class TurboBlurController : MonoBehaviour
                 speed = 0.7f;
             }
 
-            // Each call steps by speed times the fixed timestep, e.g. 0.02 × 0.7 = 0.014 while
+            // Each frame steps by speed times the frame time, e.g. 0.02 × 0.7 = 0.014 while
             // boosting. Fading uses 2.5.
-            depthOfFieldStrength = Mathf.MoveTowards(depthOfFieldStrength, targetValue, Time.fixedDeltaTime * speed);
+            depthOfFieldStrength = Mathf.MoveTowards(depthOfFieldStrength, targetValue, Time.deltaTime * speed);
             depthOfField.strength = depthOfFieldStrength;
 
             if (!isUsingTurbo)

@@ -173,14 +173,14 @@ public class UIBoostsObject : MonoBehaviour
 			btUpgradeBoost.State = PELBEDOR_PersistentData.Instance.GetDiamonds() >= GameManager.GetUpgradeCost(carIdx,PELBEDOR_PersistentData.Instance.GetCarLevel(carIdx))? UIButton.StateType.Normal : UIButton.StateType.Disabled;
         }
 		
-		// Only visible labels are rewritten, so labels hidden by the locked state keep what
-		// SetState wrote.
+		// Only visible labels are rewritten, and the level only for an unlocked car, so labels of
+		// the locked state keep what SetState wrote.
 		if(tfBoostDescrValue.gameObject.activeInHierarchy)
 		{
 			tfBoostDescrValue.text = GameManager.GetBonusDuration(PELBEDOR_PersistentData.Instance.GetCarLevel(carIdx))+ "''";
 		}
 		
-		if(tfBoostLevel.gameObject.activeInHierarchy)
+		if(tfBoostLevel.gameObject.activeInHierarchy && persistent.IsCarUnlocked(carIdx))
 		{
 			tfBoostLevel.text =  PELBEDOR_DataLoader.Instance.GetLocaleString("vehicle_boost_level") + " " + level;
 		}

@@ -74,9 +74,7 @@ public class UIButtonWithFade : MonoBehaviour
 				dn.StartFadeOut(0.0f, 0.0f);
 				ov.StartFadeOut(0.0f, 0.0f);
 				up.StartFadeIn(0.0f, 1.0f);
-				// In Normal, the ghost fade-out is given 1.0 as its second argument, while every
-				// other instant fade-out here uses 0.0.
-				gh.StartFadeOut(0.0f, 1.0f);
+				gh.StartFadeOut(0.0f, 0.0f);
 				if(txt!= null)
 				{
 					txt.color = txtColor;

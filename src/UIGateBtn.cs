@@ -302,7 +302,7 @@ public class UIGateBtn : MonoBehaviour
 		lineOv.GetComponent<UISpriteFader>().StartFadeOut(fadeTime);
 		lineGh.GetComponent<UISpriteFader>().StartFadeOut(fadeTime);
 		
-		txt.color = txtColorUp;
+		txt.color = txtColorDn;
 		
 		Animation arrowAnim = arrowOv.GetComponent<Animation>();
 		arrowAnim.Stop();

@@ -132,7 +132,7 @@ public class UIMovableManager : Manager<UIMovableManager>
 					}
 				}
 			}
-			else if (Input.GetMouseButton(0))
+			else if (Input.GetMouseButton(0) && movableObjUnderMouse.isDragged)
 			{
 				movableObjPosOffset = worldPos - (Vector2) movableObjUnderMouse.transform.position;
 				movableObjUnderMouse.isDragged = true;

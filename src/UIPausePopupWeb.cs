@@ -24,9 +24,11 @@ public class UIPausePopupWeb : MonoBehaviour
         // the handler named here.
         GameObject popupWarning = Manager<UIManager>.Get().FrontPopup.gameObject;
 
-        // The target is added on each click, so repeated opens may add it again to the same
-        // warning popup.
-        popupWarning.transform.FindChild("PopupElements/OkButton").gameObject.GetComponent<UIButton>().onReleaseEvent.AddTarget(popupWarning, "Signal_OnGoToShop");
+        // The popup is reused, so the targets that earlier opens added are removed first.
+        Signal okRelease = popupWarning.transform.FindChild("PopupElements/OkButton").gameObject.GetComponent<UIButton>().onReleaseEvent;
+        okRelease.RemoveTarget(popupWarning, "Signal_OnGoToShop");
+        okRelease.RemoveTarget(popupWarning, "Signal_OnGoToStartPage");
+        okRelease.AddTarget(popupWarning, "Signal_OnGoToShop");
 	}
 	
 	void Signal_OnRestartButtonRelease(UIButton button)
@@ -42,7 +44,10 @@ public class UIPausePopupWeb : MonoBehaviour
 
         GameObject popupWarning = Manager<UIManager>.Get().FrontPopup.gameObject;
 
-        popupWarning.transform.FindChild("PopupElements/OkButton").gameObject.GetComponent<UIButton>().onReleaseEvent.AddTarget(popupWarning, "Signal_OnGoToStartPage");
+        Signal okRelease = popupWarning.transform.FindChild("PopupElements/OkButton").gameObject.GetComponent<UIButton>().onReleaseEvent;
+        okRelease.RemoveTarget(popupWarning, "Signal_OnGoToShop");
+        okRelease.RemoveTarget(popupWarning, "Signal_OnGoToStartPage");
+        okRelease.AddTarget(popupWarning, "Signal_OnGoToStartPage");
 	}
 
 	void Signal_OnResumeButtonRelease(UIButton button)

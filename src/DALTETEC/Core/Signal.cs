@@ -34,6 +34,11 @@ namespace DALTETEC.Core
 			targets.Add(t);
 		}
 
+		public void RemoveTarget(GameObject target, string method)
+		{
+			targets.RemoveAll(t => t.gameObject == target && t.method == method);
+		}
+
 		public void RemoveAllTargets()
 		{
 			targets.Clear();
