@@ -216,14 +216,14 @@ public class PELBEDOR_PlayerPhysics : MonoBehaviour
             }
         }
 
-        float newTrasversal = trackData.TrackPosition + sign * Vel.y * masterDeltaTime;
+        float newTrackPos = trackData.TrackPosition + sign * Vel.y * masterDeltaTime;
         // Track position is kept at 0 or more so going back cannot move before the start.
-        if (newTrasversal < 0)
+        if (newTrackPos < 0)
         {
-            newTrasversal = 0;
+            newTrackPos = 0;
         }
         // The tangent from this sample goes into worldP and is used as the look direction below.
-        trackData.track.EvaluateAt(trackData.TrackBranch, newTrasversal, 0, trackData.branchesMask, ref trackPos, ref worldP);
+        trackData.track.EvaluateAt(trackData.TrackBranch, newTrackPos, 0, trackData.branchesMask, ref trackPos, ref worldP);
         transform.position = trackPos;
         trackData.ForceUpdate();
 
