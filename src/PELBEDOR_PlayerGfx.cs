@@ -288,16 +288,16 @@ public class PELBEDOR_PlayerGfx : MonoBehaviour {
 				}
 				GameManager.Instance.ingamePage.ShowInversionFlyer ();
 			}
-			Material chargeFxMat = chargeFxGo.GetComponent<MeshRenderer> ().material;
+			Material chargeFxMaterial = chargeFxGo.GetComponent<MeshRenderer> ().material;
 			if (PELBEDOR_PersistentData.Instance.IsExtractionCompleted ()) {
 				// With extraction complete the animation runs in reverse, so the offset goes from
 				// 0.5 down to 0.
 				time = 1 - time;
 			}
 
-			Vector2 mst = chargeFxMat.mainTextureScale;
+			Vector2 mst = chargeFxMaterial.mainTextureScale;
 			Vector2 mto = new Vector2 (0, time * 0.5f);
-			chargeFxMat.mainTextureOffset = new Vector2 (mst.x > 0 ? DALTETEC.Math.DALTETECMath.Frac (mto.x) : 0, mst.y > 0 ? DALTETEC.Math.DALTETECMath.Frac (mto.y) : 0);
+			chargeFxMaterial.mainTextureOffset = new Vector2 (mst.x > 0 ? DALTETEC.Math.DALTETECMath.Frac (mto.x) : 0, mst.y > 0 ? DALTETEC.Math.DALTETECMath.Frac (mto.y) : 0);
 		}
 
 
