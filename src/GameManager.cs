@@ -661,7 +661,7 @@ public class GameManager : Manager<GameManager> {
 	/// The mask is saved only if it is non-zero, so calling this twice doesn't overwrite the stored
 	/// mask with 0. The argument is unused.
 	/// </summary>
-	public void DisableCamera(StartGameFlags cc = 0)
+	public void DisableCamera(StartGameFlags flags = 0)
 	{
 		if (null != playerCamera && playerCamera.camera.cullingMask != 0)
 		{
