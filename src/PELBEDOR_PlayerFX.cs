@@ -15,7 +15,6 @@ public class PELBEDOR_PlayerFX : MonoBehaviour {
 	}
 
 	void Update() {
-		float dt = TimeManager.Instance.MasterSource.DeltaTime;
 	}
 
 
