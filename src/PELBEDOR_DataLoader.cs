@@ -122,7 +122,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 					UnityEngine.Debug.LogWarning("Levels Configuration out of date!");
 				}
 				root = builtinRoot;
-				UnityEngine.Debug.Log((object)"Switching to builtin Levels Configuration");
+				UnityEngine.Debug.Log("Switching to builtin Levels Configuration");
 			}
 		}
 		foreach (XMLNode child in root.children)
@@ -225,7 +225,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 
 	protected void ParseConfigXML(string dataText, bool checkVersion)
 	{
-		UnityEngine.Debug.Log((object)("dataLoaded " + dataLoaded + " dataParsing " + dataParsing));
+		UnityEngine.Debug.Log("dataLoaded " + dataLoaded + " dataParsing " + dataParsing);
 		Asserts.Assert(!dataLoaded && !dataParsing);
 		dataParsing = true;
 		XMLReader reader = new XMLReader();
@@ -242,7 +242,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 					UnityEngine.Debug.LogWarning("Configuration out of date!");
 				}
 				root = builtinRoot;
-				UnityEngine.Debug.Log((object)"Switching to builtin configuration");
+				UnityEngine.Debug.Log("Switching to builtin configuration");
 			}
 		}
 		dataParsing = false;
@@ -263,7 +263,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 				{
 					UnityEngine.Debug.LogWarning("Localization out of date!");
 				}
-				UnityEngine.Debug.Log((object)"Switching to builtin localization");
+				UnityEngine.Debug.Log("Switching to builtin localization");
 				root = builtinRoot;
 			}
 		}
@@ -327,9 +327,9 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 	private IEnumerator LoadLevelConfig()
 	{
 		WWW stageData = new WWW(CoreUtils.GetFullPath("Export/levels.xml", true));
-		yield return (object)stageData;
+		yield return stageData;
 		levelConfigText = stageData.text;
-		yield return (object)new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
 		StartParsing();
 		dataLoaded = true;
 	}
