@@ -100,8 +100,7 @@ public class PELBEDOR_DataLoader : Manager<PELBEDOR_DataLoader>
 				str += "_FIRE";
 			}
 		}
-		PELBEDOR_BlockLayer result = (PELBEDOR_BlockLayer)System.Enum.Parse(typeof(PELBEDOR_BlockLayer), str);
-		return result;
+		return (PELBEDOR_BlockLayer)System.Enum.Parse(typeof(PELBEDOR_BlockLayer), str);
 	}
 
 	protected void ParseLevelConfigXML(string dataText, bool checkVersion)

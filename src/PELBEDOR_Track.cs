@@ -316,11 +316,9 @@ public class PELBEDOR_Track :
 			startGameTime += timePassed;
         }
 
-		int initialEnvId = (int)PELBEDOR.PELBEDOR_Env.Bucolic;
-
 		// The callback resets the special bonus index before the first extension, so the first
 		// blocks start from index 0.
-		base.StartRunning((PELBEDOR.PELBEDOR_Env)initialEnvId, delegate() {
+		base.StartRunning(PELBEDOR.PELBEDOR_Env.Bucolic, delegate() {
 			specialBonusIdx = 0;
             UpdateExtendTrack();
 		});
