@@ -102,8 +102,8 @@ public class PELBEDOR_Camera : MonoBehaviour
 	{
 		// At full forward speed the target is 62 + 20 = 82 degrees, or 62 + 30 = 92 while
 		// boosting. The field of view moves toward it at 9.5 degrees per second.
-		float num = 62f + ((playerInputs.Boosting && TimeManager.Instance.MasterSource.TotalTime - endIntroSceneTime > 1f) ? 30f : 20f) * (playerPhysics.Vel.y / playerPhysics.MaxVel.y);
-		camRef.fieldOfView = Mathf.MoveTowards(camRef.fieldOfView, num, dt * 9.5f);
+		float targetFov = 62f + ((playerInputs.Boosting && TimeManager.Instance.MasterSource.TotalTime - endIntroSceneTime > 1f) ? 30f : 20f) * (playerPhysics.Vel.y / playerPhysics.MaxVel.y);
+		camRef.fieldOfView = Mathf.MoveTowards(camRef.fieldOfView, targetFov, dt * 9.5f);
 	}
 
 	/// <summary>
@@ -120,11 +120,11 @@ public class PELBEDOR_Camera : MonoBehaviour
 		t1 = t0 + duration;
 		sourceOffsetAtInterpBegin = lastSourceOffset;
 		v0 = lastTargetOffset - lastSourceOffset;
-		Vector3 vector = newTarget - newSource;
+		Vector3 newLook = newTarget - newSource;
 		r0 = Quaternion.identity;
-		r1 = Quaternion.FromToRotation(v0, vector);
+		r1 = Quaternion.FromToRotation(v0, newLook);
 		m0 = 1f;
-		m1 = vector.magnitude / v0.magnitude;
+		m1 = newLook.magnitude / v0.magnitude;
 	}
 
 	protected void GetSourceAndTarget(out Vector3 source, out Vector3 target)
@@ -132,21 +132,21 @@ public class PELBEDOR_Camera : MonoBehaviour
 		if (interpolating)
 		{
 			float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-			float num = (totalTime - t0) / (t1 - t0);
+			float t = (totalTime - t0) / (t1 - t0);
 			// On completion the end offsets are written back into sourceOffset and targetOffset
 			// (the inspector fields), so the else branch keeps the final view. This frame still
 			// uses the clamped t of 1.
-			if (num >= 1f)
+			if (t >= 1f)
 			{
 				sourceOffset = interpSource;
 				targetOffset = interpTarget;
 				interpolating = false;
 			}
-			num = Mathf.Clamp01(num);
-			Quaternion quaternion = Quaternion.Slerp(r0, r1, num);
-			float num2 = m0 + (m1 - m0) * num;
-			source = Vector3.Lerp(sourceOffsetAtInterpBegin, interpSource, num);
-			target = source + quaternion * v0 * num2;
+			t = Mathf.Clamp01(t);
+			Quaternion rotation = Quaternion.Slerp(r0, r1, t);
+			float lookScale = m0 + (m1 - m0) * t;
+			source = Vector3.Lerp(sourceOffsetAtInterpBegin, interpSource, t);
+			target = source + rotation * v0 * lookScale;
 		}
 		else
 		{
@@ -175,49 +175,49 @@ public class PELBEDOR_Camera : MonoBehaviour
 			return;
 		}
 		// Lateral velocity is mirrored while ComingBack.
-		float num = playerPhysics.Vel.x * ((!GameManager.Instance.ComingBack) ? 1f : (-1f));
-		float num2 = playerPhysics.Vel.y / playerPhysics.MaxVel.y;
+		float lateralVel = playerPhysics.Vel.x * ((!GameManager.Instance.ComingBack) ? 1f : (-1f));
+		float speedRatio = playerPhysics.Vel.y / playerPhysics.MaxVel.y;
 		GetSourceAndTarget(out lastSourceOffset, out lastTargetOffset);
 		float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-		bool flag = false;
+		bool noiseRunning = false;
 		if (totalTime - noiseTimer <= 0f)
 		{
-			flag = true;
+			noiseRunning = true;
 		}
-		if (flag)
+		if (noiseRunning)
 		{
-			float num3 = 1f;
+			float fade = 1f;
 			if (noiseProgressive)
 			{
 				// Progressive noise fades linearly from 1 at start to 0 at expiry.
-				num3 = (noiseTimer - totalTime) / noiseDuration;
+				fade = (noiseTimer - totalTime) / noiseDuration;
 			}
-			Vector3 vector = default(Vector3);
-			vector.x = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
-			vector.y = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
-			vector.z = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
-			vector *= num3;
-			noise = Vector3.Lerp(noise, vector, Math.Min(dt * 5f, 1f));
+			Vector3 randomOffset = default(Vector3);
+			randomOffset.x = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
+			randomOffset.y = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
+			randomOffset.z = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
+			randomOffset *= fade;
+			noise = Vector3.Lerp(noise, randomOffset, Math.Min(dt * 5f, 1f));
 		}
 		else
 		{
 			if (isBoostOn)
 			{
-				float num4 = num2 * 0.25f;
-				if (num4 > 15f)
+				float boostIntensity = speedRatio * 0.25f;
+				if (boostIntensity > 15f)
 				{
 					noiseIntensity = 15f;
 				}
 				// While boosting, a 0.25 s noise burst restarts each time the previous one
 				// expires. At full forward speed (ratio 1) the intensity is 0.25.
-				StartCamNoise(totalTime, 0.25f, num4, _progressive: false);
+				StartCamNoise(totalTime, 0.25f, boostIntensity, _progressive: false);
 			}
 			noise = Vector3.Lerp(noise, Vector3.zero, Math.Min(dt * 6f, 1f));
 		}
 		// Speed ratio 0..1 gives a distance scale of 0.85..1.2, reached slowly at 0.05 per second.
-		speedCoeff = Mathf.MoveTowards(speedCoeff, 0.85f + num2 * 0.35f, dt * 0.05f);
-		latOffset = Vector3.Lerp(latOffset, new Vector3(num * 0.05f, 0f, 0f), dt * 0.05f);
-		slideQ = Quaternion.Lerp(slideQ, Quaternion.AngleAxis(num * 0.215f, Vector3.up), dt * 0.5f);
+		speedCoeff = Mathf.MoveTowards(speedCoeff, 0.85f + speedRatio * 0.35f, dt * 0.05f);
+		latOffset = Vector3.Lerp(latOffset, new Vector3(lateralVel * 0.05f, 0f, 0f), dt * 0.05f);
+		slideQ = Quaternion.Lerp(slideQ, Quaternion.AngleAxis(lateralVel * 0.215f, Vector3.up), dt * 0.5f);
 		// slideQ turns only the source and latOffset shifts only the target.
 		prevSource = player.transform.TransformPoint(slideQ * lastSourceOffset * speedCoeff);
 		prevTarget = player.transform.TransformPoint(lastTargetOffset + latOffset);
@@ -297,7 +297,7 @@ public class PELBEDOR_Camera : MonoBehaviour
 	{
 		if (!(Time.fixedDeltaTime < float.Epsilon))
 		{
-			float num = 0f;
+			float blurVelocity = 0f;
 			GameManager.GameState state = GameManager.Instance.GetState();
 			if (state != GameManager.GameState.Inversion && state != GameManager.GameState.Intro && state != GameManager.GameState.Finish)
 			{
@@ -328,16 +328,16 @@ public class PELBEDOR_Camera : MonoBehaviour
 				cubeCam.transform.rotation = Quaternion.identity;
 				// Mask 63 renders all six faces.
 				cubeCam.RenderToCubemap(rtCube, 63);
-				num = playerPhysics.Vel.y * 0.15f;
+				blurVelocity = playerPhysics.Vel.y * 0.15f;
 			}
-			float num2 = 0f;
+			float blurFade = 0f;
 			// The blur fades from full to zero over 0.5 s after boost starts. In the skipped
-			// states num stays 0, so the blur is 0.
+			// states blurVelocity stays 0, so the blur is 0.
 			if (TimeManager.Instance.MasterSource.TotalTime - startBoostTime < 0.5f)
 			{
-				num2 = 1f - (TimeManager.Instance.MasterSource.TotalTime - startBoostTime) / 0.5f;
+				blurFade = 1f - (TimeManager.Instance.MasterSource.TotalTime - startBoostTime) / 0.5f;
 			}
-			motionBlur.velocityMultiplier = num2 * Mathf.Clamp(num - 50f * Mathf.Abs(playerPhysics.Vel.x / playerPhysics.MaxVel.x), 0f, 25f);
+			motionBlur.velocityMultiplier = blurFade * Mathf.Clamp(blurVelocity - 50f * Mathf.Abs(playerPhysics.Vel.x / playerPhysics.MaxVel.x), 0f, 25f);
 		}
 	}
 }
