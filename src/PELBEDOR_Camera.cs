@@ -175,7 +175,7 @@ public class PELBEDOR_Camera : MonoBehaviour
 			return;
 		}
 		// Lateral velocity is mirrored while ComingBack.
-		float lateralVel = playerPhysics.Vel.x * ((!GameManager.Instance.ComingBack) ? 1f : (-1f));
+		float lateralVel = playerPhysics.Vel.x * (!GameManager.Instance.ComingBack ? 1f : -1f);
 		float speedRatio = playerPhysics.Vel.y / playerPhysics.MaxVel.y;
 		GetSourceAndTarget(out lastSourceOffset, out lastTargetOffset);
 		float totalTime = TimeManager.Instance.MasterSource.TotalTime;
@@ -193,9 +193,9 @@ public class PELBEDOR_Camera : MonoBehaviour
 				fade = (noiseTimer - totalTime) / noiseDuration;
 			}
 			Vector3 randomOffset = default(Vector3);
-			randomOffset.x = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
-			randomOffset.y = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
-			randomOffset.z = UnityEngine.Random.Range(0f - noiseIntensity, noiseIntensity);
+			randomOffset.x = UnityEngine.Random.Range(-noiseIntensity, noiseIntensity);
+			randomOffset.y = UnityEngine.Random.Range(-noiseIntensity, noiseIntensity);
+			randomOffset.z = UnityEngine.Random.Range(-noiseIntensity, noiseIntensity);
 			randomOffset *= fade;
 			noise = Vector3.Lerp(noise, randomOffset, Math.Min(dt * 5f, 1f));
 		}
@@ -210,7 +210,7 @@ public class PELBEDOR_Camera : MonoBehaviour
 				}
 				// While boosting, a 0.25 s noise burst restarts each time the previous one
 				// expires. At full forward speed (ratio 1) the intensity is 0.25.
-				StartCamNoise(totalTime, 0.25f, boostIntensity, _progressive: false);
+				StartCamNoise(totalTime, 0.25f, boostIntensity, false);
 			}
 			noise = Vector3.Lerp(noise, Vector3.zero, Math.Min(dt * 6f, 1f));
 		}
@@ -221,8 +221,8 @@ public class PELBEDOR_Camera : MonoBehaviour
 		// slideQ turns only the source and latOffset shifts only the target.
 		prevSource = player.transform.TransformPoint(slideQ * lastSourceOffset * speedCoeff);
 		prevTarget = player.transform.TransformPoint(lastTargetOffset + latOffset);
-		base.transform.position = prevSource + noise;
-		base.transform.LookAt(prevTarget, player.transform.up);
+		transform.position = prevSource + noise;
+		transform.LookAt(prevTarget, player.transform.up);
 	}
 
 	public void SetCamPamars(Vector3 camOffset, Vector3 camTarget, float _fieldOfView)
@@ -279,7 +279,7 @@ public class PELBEDOR_Camera : MonoBehaviour
 		rtCube.Create();
 		cubeCam = new GameObject("__cubeCam", typeof(Camera)).GetComponent<Camera>();
 		// Kept inactive so it renders only through RenderToCubemap.
-		cubeCam.gameObject.SetActive(value: false);
+		cubeCam.gameObject.SetActive(false);
 		playerGfx = playerPhysics.gameObject.GetComponentInChildren<PELBEDOR_PlayerGfx>();
 		playerInputs = playerPhysics.gameObject.GetComponent<PELBEDOR_PlayerInputs>();
 		motionBlur = GetComponent<MotionBlur>();
@@ -288,8 +288,8 @@ public class PELBEDOR_Camera : MonoBehaviour
 	private void Start()
 	{
 		// The inspector offsets are cached as defaults before any interpolation overwrites them.
-		lastSourceOffset = (defaultSourceOffset = sourceOffset);
-		lastTargetOffset = (defaultTargetOffset = targetOffset);
+		lastSourceOffset = defaultSourceOffset = sourceOffset;
+		lastTargetOffset = defaultTargetOffset = targetOffset;
 		camRef = GetComponent<Camera>();
 	}
 
