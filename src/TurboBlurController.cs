@@ -58,8 +58,7 @@ public class TurboBlurController : MonoBehaviour
             {
                 // The target is the fraction of max forward speed. For example, Vel.y 30 with
                 // MaxVel.y 60 gives 0.5.
-                float t = playerPhysics.Vel.y / playerPhysics.MaxVel.y;
-                targetValue = t;
+                targetValue = playerPhysics.Vel.y / playerPhysics.MaxVel.y;
                 speed = 0.7f;
             }
 
