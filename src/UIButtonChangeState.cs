@@ -12,7 +12,7 @@ public class UIButtonChangeState : MonoBehaviour {
 	private void Awake()
 	{
 		// Requires a UIButton on the same GameObject; Awake throws without one.
-		UIButton btn = gameObject.GetComponent<UIButton>() as UIButton;
+		UIButton btn = gameObject.GetComponent<UIButton>();
 		if(btn.State == UIButton.StateType.Disabled)
 		{
 			normalIcon.SetActive(false);

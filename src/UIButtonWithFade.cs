@@ -27,7 +27,7 @@ public class UIButtonWithFade : MonoBehaviour
 		// Start runs after the first OnEnable, so this clears the flag again before the first
 		// Update.
 		initialized = false;
-		realBtn = (UIButton)GetComponent<UIButton>();
+		realBtn = GetComponent<UIButton>();
 		dn.gameObject.SetActive(true);
 		ov.gameObject.SetActive(true);
 		up.gameObject.SetActive(true);

@@ -209,12 +209,12 @@ public class UIGateBtn : MonoBehaviour
 		// the lock to the left; only left-aligned text moves the tank icons.
 		if(txt.alignment == TextAnchor.MiddleRight)
 		{
-			lockedGo.transform.localPosition = new Vector3(txt.transform.localPosition.x - 0.140f - (float)txt.text.Length*0.0685f, lockedGo.transform.localPosition.y, lockedGo.transform.localPosition.z);
+			lockedGo.transform.localPosition = new Vector3(txt.transform.localPosition.x - 0.140f - txt.text.Length*0.0685f, lockedGo.transform.localPosition.y, lockedGo.transform.localPosition.z);
 		}
 		else
 		{
-			lockedGo.transform.localPosition = new Vector3(txt.transform.localPosition.x + 0.140f + (float)txt.text.Length*0.0685f, lockedGo.transform.localPosition.y, lockedGo.transform.localPosition.z);
-			tankGoodGo.transform.localPosition = new Vector3(txt.transform.localPosition.x + 0.020f + (float)txt.text.Length*0.0685f, tankGoodGo.transform.localPosition.y, tankGoodGo.transform.localPosition.z);
+			lockedGo.transform.localPosition = new Vector3(txt.transform.localPosition.x + 0.140f + txt.text.Length*0.0685f, lockedGo.transform.localPosition.y, lockedGo.transform.localPosition.z);
+			tankGoodGo.transform.localPosition = new Vector3(txt.transform.localPosition.x + 0.020f + txt.text.Length*0.0685f, tankGoodGo.transform.localPosition.y, tankGoodGo.transform.localPosition.z);
 			tankBadGo.transform.localPosition = tankGoodGo.transform.localPosition;
 		}
 	}
