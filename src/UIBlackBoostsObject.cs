@@ -40,7 +40,7 @@ public class UIBlackBoostsObject : MonoBehaviour
         if (UIBoostsPage.pageIsAnimating)
             return;
 
-		(Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>()).PlayClick();
+		Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>().PlayClick();
 
         PELBEDOR_PersistentData persistent = PELBEDOR_PersistentData.Instance;
         // The cost is looked up from the stored level, not the cached level field.
@@ -71,7 +71,7 @@ public class UIBlackBoostsObject : MonoBehaviour
 		if (UIBoostsPage.pageIsAnimating)
 			return;
 
-		(Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>()).PlayClick();
+		Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>().PlayClick();
 
         PELBEDOR_Player.VehicleSpecialPower power = PELBEDOR_Player.CarToVehicleSpecialPower(carIdx);
         UIInfoPopup.infoTitle = PELBEDOR_DataLoader.Instance.GetLocaleString("ultra_vehicle");

@@ -45,7 +45,7 @@ public class UIBoostsObject : MonoBehaviour
 		if(UIBoostsPage.pageIsAnimating)
 			return;
 			
-		(Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>()).PlayClick();
+		Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>().PlayClick();
 
 		PELBEDOR_PersistentData persistent = PELBEDOR_PersistentData.Instance;
 		// The cost comes from the stored level, so the cached level and the saved one must stay
@@ -73,7 +73,7 @@ public class UIBoostsObject : MonoBehaviour
 		if(UIBoostsPage.pageIsAnimating)
 			return;
 			
-		(Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>()).PlayClick();
+		Manager<UIRoot>.Get().GetComponent<PELBEDOR_InterfaceSounds>().PlayClick();
 
         PELBEDOR_Player.VehicleSpecialPower power = PELBEDOR_Player.CarToVehicleSpecialPower(carIdx);
         UIInfoPopup.infoTitle = PELBEDOR_Player.GetSpecialPowerInfoTitle(power);
