@@ -43,8 +43,6 @@ public class UIGameCompletedPage : MonoBehaviour
 		this.transform.localPosition = new Vector3(0f, 10f, 0f);
 	}
 	
-	private static System.Collections.Generic.Dictionary<string, int> al;
-	
 	
 	void OnShow(UIPage page)
 	{
