@@ -49,10 +49,10 @@ public class UIMovableManager : Manager<UIMovableManager>
 	{
 		// Returns the first collider in the buffer that carries a movable, skipping other UI
 		// colliders.
-		int num = Physics2D.OverlapPointNonAlloc(worldPos, movablesBuffer, UIManager.Instance.uiLayers);
+		int hitCount = Physics2D.OverlapPointNonAlloc(worldPos, movablesBuffer, UIManager.Instance.uiLayers);
 		UIMovableObject result = null;
 		
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < hitCount; i++)
 		{
 			UIMovableObject mo = movablesBuffer[i].gameObject.GetComponent<UIMovableObject>();
 			if (null == mo)
@@ -70,11 +70,11 @@ public class UIMovableManager : Manager<UIMovableManager>
 	
 	protected bool IsMovableObjectInContainer(Vector3 pos)
 	{
-		int num = Physics2D.OverlapPointNonAlloc(pos, movablesBuffer, UIManager.Instance.uiLayers);
+		int hitCount = Physics2D.OverlapPointNonAlloc(pos, movablesBuffer, UIManager.Instance.uiLayers);
 		
 		bool result = false;
 		
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < hitCount; i++)
 		{
 			// True when the destination collider is among the hits; spriteDestination must be set
 			// before any drop.
