@@ -39,7 +39,7 @@ public class UIMovableObject : IntrusiveListNode<UIMovableObject>
 	{
 		resetPositionStartTime = TimeManager.Instance.MasterSource.TotalTime;
 		
-		deltaPos = startPosition - (Vector3) transform.position;
+		deltaPos = startPosition - transform.position;
 		lastPos = transform.position;
 		
 		haveToResetPosition = true;
