@@ -27,7 +27,6 @@ public class UINewModeUnlockedPopup : MonoBehaviour {
     {
        
         // The index is ignored; the same text is always shown.
-        string isMedium = "new_mode_unlocked";
-        tfText.text = PELBEDOR_DataLoader.Instance.GetLocaleString(isMedium);
+        tfText.text = PELBEDOR_DataLoader.Instance.GetLocaleString("new_mode_unlocked");
     }
 }
