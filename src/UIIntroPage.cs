@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Story intro driven by an animation clip; clip events call IntroStepAnim, and the page moves on
@@ -103,8 +102,6 @@ public class UIIntroPage : MonoBehaviour
         intro_05_1.gameObject.SetActive(false);
         intro_05_2.gameObject.SetActive(false);
     }
-
-    private static Dictionary<string, int> keyMap;
 
     private void OnShow(UIPage page)
     {
