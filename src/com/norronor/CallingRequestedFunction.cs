@@ -23,7 +23,7 @@ namespace com.norronor
         /// </summary>
         public override void Update()
         {
-            _stateMachine.ChangeState("ready");
+            _stateMachine.ChangeState(StateId.READY);
         }
 
         public override void Exit()

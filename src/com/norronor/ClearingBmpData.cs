@@ -18,9 +18,7 @@ namespace com.norronor
 
         public override void Update()
         {
-            // This literal must equal StateId.TRANSMITTING_BMP_DATA, or the change will not find
-            // the state.
-            _stateMachine.ChangeState("transmitting_bmp_data");
+            _stateMachine.ChangeState(StateId.TRANSMITTING_BMP_DATA);
         }
 
         public override void Exit()

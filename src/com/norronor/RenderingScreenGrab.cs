@@ -19,7 +19,7 @@ namespace com.norronor
 
         public override void Update()
         {
-            _stateMachine.ChangeState("calling_requested_function");
+            _stateMachine.ChangeState(StateId.CALLING_REQUESTED_FUNCTION);
         }
 
         public override void Exit()

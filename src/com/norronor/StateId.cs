@@ -2,10 +2,6 @@ using UnityEngine;
 
 namespace com.norronor
 {
-    /// <summary>
-    /// Ids are matched as strings, so these values must equal the literals passed to ChangeState,
-    /// such as "ready".
-    /// </summary>
     public class StateId
     {
         public const string READY = "ready";
