@@ -42,7 +42,7 @@ public class UIRoot : Manager<UIRoot>
 
     private void Awake()
 	{
-        // base.Awake presumably registers the singleton. It must run before other code calls
+        // base.Awake registers the singleton. It must run before other code calls
         // Manager<UIRoot>.Get.
         base.Awake();
 
