@@ -182,8 +182,8 @@ public class UIManager : Manager<UIManager>
 		if (null == UICamera)
 			return false;
 
-		int num = Physics2D.OverlapPointNonAlloc(UICamera.ScreenToWorldPoint(screenPos), hitBuffer, uiLayers);
-		for (int i = 0; i < num; i++)
+		int hitCount = Physics2D.OverlapPointNonAlloc(UICamera.ScreenToWorldPoint(screenPos), hitBuffer, uiLayers);
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (null != hitBuffer[i].gameObject.GetComponent<UIButton>())
 				return true;
