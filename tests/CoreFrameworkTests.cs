@@ -4,7 +4,7 @@ using DALTETEC.XML;
 using UnityEngine;
 using Xunit;
 
-// The maker's core framework, on the rules the jobs rest on.
+// The maker's core framework, on the rules the game rests on.
 public class CoreFrameworkTests
 {
 	class Receiver : MonoBehaviour

@@ -3,12 +3,12 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The jobs after the race, played as a user types them into the host: a gate raced to its finish
+/// The steps after a race, played as a user types them into the host: a gate raced to its finish
 /// (or into an obstacle) from saved progress seeded close to the rule under test, then the reward,
 /// unlock and ending pages clicked through; each asserts on what `screen` prints and on the prefs
 /// file the game keeps.
 /// </summary>
-public class ProgressJobsTests
+public class ProgressTests
 {
 	const string Seen = "introShowed=1 tutorialDone=1 tutorialCoinsDone=1";
 	// Gate 1 along the top of the tube, clear of its obstacles (the lower half), to the reward

@@ -1,10 +1,10 @@
 using Xunit;
 
 /// <summary>
-/// The menu jobs, played as a user types them into the host; each asserts on what `screen`
+/// The menu steps, played as a user types them into the host; each asserts on what `screen`
 /// prints and on the page and portal lines.
 /// </summary>
-public class MenuJobsTests
+public class MenuTests
 {
 	const string Ads = "[www] http://ads.example/RealMedia/ads/adstream_sx.ads/ads.example/pelbedor_";
 	const string Gate1 = "click ChoosePage/EasyPanel/Gate1/gateBtn";

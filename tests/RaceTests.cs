@@ -2,11 +2,11 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The race jobs, played from a gate click as a user types them into the host; each asserts on
+/// Races, played from a gate click as a user types them into the host; each asserts on
 /// what `screen` prints. Runs are in game time, so a route of waits and key holds always drives the
 /// same way.
 /// </summary>
-public class RaceJobsTests
+public class RaceTests
 {
 	const string Skip = "introShowed=1 tutorialDone=1 tutorialCoinsDone=1 tutorialCar1Done=1";
 	const string Gate1 = "click StartPage/PlayButton; click ChoosePage/EasyPanel/Gate1/gateBtn; ";
