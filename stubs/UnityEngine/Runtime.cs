@@ -11,7 +11,7 @@ namespace UnityEngine
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, A = 97, D = 100, P = 112, X = 120, RightArrow = 275, LeftArrow = 276 }
+	public enum KeyCode { None = 0, Space = 32, A = 97, D = 100, P = 112, X = 120, RightArrow = 275, LeftArrow = 276 }
 
 	public sealed class Time
 	{
